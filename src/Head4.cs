@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses HeadScript behaviour unchanged.
+/// </summary>
+public class Head4 : HeadScript
+{
+
+}
