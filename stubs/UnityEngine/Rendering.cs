@@ -46,7 +46,8 @@ namespace UnityEngine {
 
     /// <summary>
     /// A trigger leads to a state of a set length; the state's end may call a method on the
-    /// object's components (the animation event) and its clip may move the object (curve).
+    /// object's components (the animation event) and its clip may move the object (curve). At its
+    /// end the animator goes back to its default state, which has no clip.
     /// </summary>
     public class Animator : Behaviour {
         private readonly Dictionary<string, State> states = new Dictionary<string, State>();
@@ -101,8 +102,10 @@ namespace UnityEngine {
             }
             if (time >= 1 && !ended) {
                 ended = true;
-                if (current.endEvent != null) {
-                    Engine.Send(gameObject, current.endEvent);
+                string endEvent = current.endEvent;
+                current = null;
+                if (endEvent != null) {
+                    Engine.Send(gameObject, endEvent);
                 }
             }
         }
