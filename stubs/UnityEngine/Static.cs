@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine {
@@ -46,7 +47,7 @@ namespace UnityEngine {
         public static void SetString(string key, string value) {
             Dictionary<string, string> prefs = Load();
             prefs[key] = value;
-            File.WriteAllText(FilePath(), JsonSerializer.Serialize(prefs));
+            File.WriteAllText(FilePath(), JsonSerializer.Serialize(prefs, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
         }
 
         private static Dictionary<string, string> Load() {
