@@ -19,6 +19,7 @@ while (!play.quit && (line = Console.ReadLine()) != null) {
 public class Play {
     public readonly Scene scene = new Scene();
     public bool quit;
+    private bool released;
 
     public Play() {
         Application.quitting += () => quit = true;
@@ -29,6 +30,9 @@ public class Play {
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) {
             return "";
+        }
+        if (released) {
+            Release();
         }
         int frames;
         switch (words[0]) {
@@ -48,7 +52,7 @@ public class Play {
                 return "no joystick on this screen\n";
             }
             Frames(frames);
-            Release();
+            released = true;
             break;
         case "kick":
         case "punch":
@@ -61,9 +65,7 @@ public class Play {
             ETCInput.SetButtonsDown(words[0] == "kick" ? "Kick" : "Punch");
             Frames(1);
             ETCInput.SetButtonsDown();
-            if (words.Length == 2) {
-                Release();
-            }
+            released = words.Length == 2;
             break;
         case "wait":
             if (words.Length != 2 || !int.TryParse(words[1], out frames)) {
@@ -94,8 +96,12 @@ public class Play {
         return true;
     }
 
-    /// <summary>Lets the joystick go, which calls the player's ReleaseJoystick.</summary>
+    /// <summary>
+    /// Lets the joystick go, which calls the player's ReleaseJoystick; a hold's release reaches the
+    /// game with the next command, so the screen after it shows the pose at the end of the hold.
+    /// </summary>
     private void Release() {
+        released = false;
         ETCInput.SetAxis("Horizontal", 0);
         ETCInput.SetAxis("Vertical", 0);
         scene.player.ReleaseJoystick();

@@ -76,3 +76,14 @@ public sealed class Game : IDisposable {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", null);
     }
 }
+
+/// <summary>Reads what the screen shows.</summary>
+public static class Shown {
+    public static float Fill(string bar) {
+        return GameObject.Find(bar).GetComponent<UnityEngine.UI.Image>().fillAmount;
+    }
+
+    public static string Sprite(string name) {
+        return GameObject.Find(name).GetComponent<SpriteRenderer>().sprite.name;
+    }
+}
