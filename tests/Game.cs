@@ -55,7 +55,10 @@ public sealed class Game : IDisposable {
     /// <summary>The gap from the player to the boss, along x.</summary>
     public float gap { get { return boss.transform.localPosition.x - player.transform.localPosition.x; } }
 
-    /// <summary>Walks up to the boss and strikes until the condition holds or the frames run out.</summary>
+    /// <summary>
+    /// Walks up to the boss and strikes (commands split by commas) until the condition holds or the
+    /// frames run out.
+    /// </summary>
     public bool Fight(Func<bool> done, string strike = "kick", int frames = 6000, bool shielded = false) {
         int end = Engine.frame + frames;
         while (!done() && Engine.frame < end) {
@@ -65,7 +68,8 @@ public sealed class Game : IDisposable {
             if (Math.Abs(gap) > 2.1f) {
                 Run("hold " + (gap > 0 ? "right" : "left") + " 4");
             } else {
-                Run(strike, "wait 3");
+                Run(strike.Split(','));
+                Run("wait 3");
             }
         }
         return done();
