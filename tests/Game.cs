@@ -75,6 +75,20 @@ public sealed class Game : IDisposable {
         return done();
     }
 
+    /// <summary>
+    /// Waits a frame at a time until the condition holds, keeping the player shielded or out of
+    /// the boss's reach if asked.
+    /// </summary>
+    public bool WaitFor(Func<bool> done, int frames, bool shielded = false, bool away = false) {
+        for (int i = 0; i < frames && !done(); i++) {
+            if (shielded) {
+                player.SetInvurable(true);
+            }
+            Run(away && Math.Abs(gap) < 3.6f ? "hold " + (gap > 0 ? "left" : "right") + " 1" : "wait 1");
+        }
+        return done();
+    }
+
     public void Dispose() {
         File.Delete(prefs);
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", null);
