@@ -11,11 +11,12 @@ public sealed class Game : IDisposable {
     public readonly string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
     public Play play;
 
-    public Game(string saved = null) {
+    public Game(string saved = null, int seed = 1) {
         if (saved != null) {
             File.WriteAllText(prefs, saved);
         }
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+        UnityEngine.Random.InitState(seed);
         play = new Play();
     }
 

@@ -13,7 +13,11 @@ namespace UnityEngine {
     }
 
     public static class Random {
-        internal static System.Random source = new System.Random();
+        private static System.Random source = new System.Random();
+
+        public static void InitState(int seed) {
+            source = new System.Random(seed);
+        }
 
         /// <summary>max excluded.</summary>
         public static int Range(int min, int max) {
