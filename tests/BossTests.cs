@@ -156,4 +156,27 @@ public class BossTests {
 
         }
     }
+
+    [Fact]
+    public void EachBossTakesStrikesOnBodyAndHeadAndWinsOrLoses() {
+        string[] names = { "tao", "chen", "lang", "mu" };
+        for (int n = 2; n <= 5; n++) {
+            using (Game game = new Game()) {
+                game.Stage(n);
+                float fill = Shown.Fill("HealthEnemy");
+                Assert.True(game.Fight(() => Shown.Fill("HealthEnemy") < fill, "kick right", 3000, true));
+                Assert.True(game.Fight(() => game.controller.IsEndGame(), "kick", 6000, true));
+                string screen = game.Run("wait 25");
+                Assert.Contains("Enemy" + n + " [" + names[n - 2] + "_die]", screen);
+                Assert.Contains(" Win ", screen);
+            }
+            using (Game game = new Game()) {
+                game.Stage(n);
+                Assert.True(game.WaitFor(() => game.controller.IsEndGame(), 6000));
+                Assert.Contains(" Die ", game.Run("wait 2"));
+                Assert.Contains("StageName \"STAGE 0" + n + "\"", game.Run("wait 120"));
+                Assert.Equal(2, game.controller.GetLives());
+            }
+        }
+    }
 }
