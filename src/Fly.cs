@@ -10,9 +10,9 @@ public class Fly : MonoBehaviour
 
     void Start ()
     {
-        // The enemy reference is set only on level 5 when the player holds an enemy script with
-        // Enemy5. Otherwise enemy5 stays null.
-        if (GameControllerScripts.Instance.GetLevel()==5) {
+        // The enemy reference is set on the levels of the fifth boss (5, 10, ...) when the player
+        // holds an enemy script with Enemy5. Otherwise enemy5 stays null.
+        if (GameControllerScripts.Instance.GetLevel() % 5 == 0) {
             if (GameControllerScripts.Instance.playerScript.GetEnemyScript ()!= null) {
                 enemy5 = GameControllerScripts.Instance.playerScript.GetEnemyScript ().GetComponent<Enemy5> ();
             }
