@@ -144,17 +144,21 @@ public class BossTests {
             Assert.Equal(-4f, boss.localPosition.y);
             Assert.Equal(health - 1 / 9f, Shown.Fill("HealthPlayer"), 3);
 
-            float bossHealth = Shown.Fill("HealthEnemy");
-            int score = game.controller.GetScore();
             game.Run("wait 40", "hold left 120");
-            Assert.True(game.WaitFor(() => Shown.Sprite("Enemy5") == "mu_fly" && game.gap < 3f, 3000, true));
-            game.Run(boss.localPosition.y == -3f ? "kick right" : "kick");
-            Assert.True(game.WaitFor(() => Shown.Fill("HealthEnemy") < bossHealth, 12, true));
-            Assert.Equal(bossHealth - 1 / 9f, Shown.Fill("HealthEnemy"), 3);
-            game.Run("wait 25");
-            Assert.True(game.controller.GetScore() > score);
-
+            StrikeInFlight(game);
         }
+    }
+
+    /// <summary>A strike on boss 5's charge takes one of its cells and scores.</summary>
+    public static void StrikeInFlight(Game game) {
+        float bossHealth = Shown.Fill("HealthEnemy");
+        int score = game.controller.GetScore();
+        Assert.True(game.WaitFor(() => Shown.Sprite("Enemy5") == "mu_fly" && game.gap < 3f, 3000, true));
+        game.Run(game.boss.transform.localPosition.y == -3f ? "kick right" : "kick");
+        Assert.True(game.WaitFor(() => Shown.Fill("HealthEnemy") < bossHealth, 12, true));
+        Assert.Equal(bossHealth - 1 / 9f, Shown.Fill("HealthEnemy"), 3);
+        game.Run("wait 25");
+        Assert.True(game.controller.GetScore() > score);
     }
 
     [Fact]
