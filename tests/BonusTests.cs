@@ -126,6 +126,13 @@ public class BonusTests {
             Assert.Contains("LabelStage \"STAGE-08\"", game.Run("wait 1"));
             Assert.True(game.WaitFor(() => game.controller.IsEndGame(), 600));
             Assert.Contains("StageName \"STAGE 09\"\nLabelStage \"STAGE-09\"\nEnemyName \"LANG\"", game.Run("wait 121"));
+
+            // From stage 21 on the counts stay at their floor: a step every 4 frames.
+            game.controller.GoToStageScreen(26);
+            game.Run("wait 62");
+            Assert.Equal(2.06f, game.boss.transform.localPosition.x, 2);
+            game.Run("wait 4");
+            Assert.Equal(1.66f, game.boss.transform.localPosition.x, 2);
         }
     }
 }
