@@ -18,6 +18,8 @@ while (!play.quit && (line = Console.ReadLine()) != null) {
 
 public class Play {
     public readonly Scene scene = new Scene();
+    /// <summary>A tap lasts as long as the home screen's buttons wait before they act: 0.2 s.</summary>
+    public const int TapFrames = 12;
     public bool quit;
     private bool released;
 
@@ -42,7 +44,7 @@ public class Play {
                 return "no button " + string.Join(" ", words.Skip(1)) + " on this screen\n";
             }
             found.tap();
-            Frames(1);
+            Frames(TapFrames);
             break;
         case "hold":
             if (words.Length != 3 || !Direction(words[1]) || !int.TryParse(words[2], out frames)) {

@@ -36,7 +36,7 @@ public sealed class Game : IDisposable {
 
     /// <summary>From the home screen to the play screen of the current stage.</summary>
     public string Start() {
-        return Run("tap play", "wait 72");
+        return Run("tap play", "wait 61");
     }
 
     /// <summary>A new run of the program on the same PlayerPrefs file.</summary>

@@ -35,12 +35,11 @@ public class StartTests {
     [Fact]
     public void PlayShowsStageOneThenThePlayScreen() {
         using (Game game = new Game()) {
-            string screen = game.Run("tap play", "wait 10");
-            Assert.Contains("play [button_play]", screen);
-            screen = game.Run("wait 1");
+            string screen = game.Run("tap play");
             Assert.Contains("StageName \"STAGE 01\"\nLabelStage \"STAGE-01\"\nEnemyName \"WANG\"\nLive1 [life]\nLive2 [life]\n", screen);
             Assert.DoesNotContain("Player", screen);
-            screen = game.Run("wait 61");
+            Assert.Contains("StageName", game.Run("wait 59"));
+            screen = game.Run("wait 2");
             Assert.DoesNotContain("StageName", screen);
             Assert.Contains("Player [player_idle] at (-2.46, -4.00)", screen);
             Assert.Contains("Enemy1 [wang_idle] at (2.46, -4.00) facing left", screen);
@@ -54,7 +53,7 @@ public class StartTests {
     [Fact]
     public void SettingsSwitchSaveAndHoldInTheNextRun() {
         using (Game game = new Game()) {
-            string screen = game.Run("tap settings", "wait 11");
+            string screen = game.Run("tap settings");
             Assert.Contains("sound [sound_on]\nmusic [music_on]\nback [button_back]\n", screen);
             Assert.Contains("no button play on this screen", game.Run("tap play"));
             screen = game.Run("tap sound");
@@ -77,10 +76,10 @@ public class StartTests {
     [Fact]
     public void ExitEndsTheProgramAfterAFifthOfASecond() {
         using (Game game = new Game()) {
-            game.Run("tap exit", "wait 10");
-            Assert.False(game.play.quit);
-            game.Run("wait 1");
+            Assert.Contains("play [button_play]", game.Run("wait 5"));
+            game.Run("tap exit");
             Assert.True(game.play.quit);
+            Assert.Equal(5 + 12, Engine.frame);
         }
     }
 
@@ -106,8 +105,8 @@ public class StartTests {
             Assert.Equal(1, game.controller.GetLevel());
             Assert.Equal(3, game.controller.GetLives());
             Assert.Equal(0, game.controller.GetScore());
-            Assert.Contains("StageName \"STAGE 01\"", game.Run("tap play", "wait 12"));
-            Assert.Contains("Player [player_idle] at (-2.46, -4.00)", game.Run("wait 60"));
+            Assert.Contains("StageName \"STAGE 01\"", game.Run("tap play"));
+            Assert.Contains("Player [player_idle] at (-2.46, -4.00)", game.Run("wait 61"));
         }
     }
 }
