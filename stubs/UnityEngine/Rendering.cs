@@ -51,7 +51,7 @@ namespace UnityEngine {
     /// </summary>
     public class Animator : Behaviour {
         private readonly Dictionary<string, State> states = new Dictionary<string, State>();
-        private readonly HashSet<string> triggers = new HashSet<string>();
+        private readonly List<string> triggers = new List<string>();
         private State current;
         private float time;
         private bool ended;
@@ -64,7 +64,9 @@ namespace UnityEngine {
         }
 
         public void SetTrigger(string name) {
-            triggers.Add(name);
+            if (!triggers.Contains(name)) {
+                triggers.Add(name);
+            }
         }
 
         public void ResetTrigger(string name) {
