@@ -150,7 +150,7 @@ public class BossTests {
     }
 
     /// <summary>A strike on boss 5's charge takes one of its cells and scores.</summary>
-    public static void StrikeInFlight(Game game) {
+    internal static void StrikeInFlight(Game game) {
         float bossHealth = Shown.Fill("HealthEnemy");
         int score = game.controller.GetScore();
         Assert.True(game.WaitFor(() => Shown.Sprite("Enemy5") == "mu_fly" && game.gap < 3f, 3000, true));
