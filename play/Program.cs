@@ -53,6 +53,7 @@ public class Play {
             if (!scene.gameScreen.activeInHierarchy) {
                 return "no joystick on this screen\n";
             }
+            Hold(words[1]);
             Frames(frames);
             released = true;
             break;
@@ -63,6 +64,9 @@ public class Play {
             }
             if (!scene.gameScreen.activeInHierarchy) {
                 return "no " + words[0] + " button on this screen\n";
+            }
+            if (words.Length == 2) {
+                Hold(words[1]);
             }
             ETCInput.SetButtonsDown(words[0] == "kick" ? "Kick" : "Punch");
             Frames(1);
@@ -90,12 +94,13 @@ public class Play {
 
     private static bool Direction(string name) {
         string[] names = { "left", "right", "up", "down", "upleft", "upright" };
-        if (!names.Contains(name)) {
-            return false;
-        }
+        return names.Contains(name);
+    }
+
+    /// <summary>Holds the joystick in a direction that Direction took.</summary>
+    private static void Hold(string name) {
         ETCInput.SetAxis("Horizontal", name.EndsWith("left") ? -1 : name.EndsWith("right") ? 1 : 0);
         ETCInput.SetAxis("Vertical", name.StartsWith("up") ? 1 : name == "down" ? -1 : 0);
-        return true;
     }
 
     /// <summary>

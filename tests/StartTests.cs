@@ -35,6 +35,8 @@ public class StartTests {
     [Fact]
     public void PlayShowsStageOneThenThePlayScreen() {
         using (Game game = new Game()) {
+            // Refused on the home screen, it must not hold the joystick.
+            Assert.Equal("no joystick on this screen\n", game.Run("hold right 5"));
             string screen = game.Run("tap play");
             Assert.Contains("StageName \"STAGE 01\"\nLabelStage \"STAGE-01\"\nEnemyName \"WANG\"\nLive1 [life]\nLive2 [life]\n", screen);
             Assert.DoesNotContain("Player", screen);
