@@ -2,7 +2,8 @@
 namespace UnityEngine.UI {
     public class Image : Behaviour {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1;
+        private float fill = 1;
+        public float fillAmount { get { return fill; } set { fill = System.Math.Clamp(value, 0f, 1f); } }
     }
 
     public class Text : Behaviour {
