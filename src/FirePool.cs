@@ -79,10 +79,10 @@ public class FirePool : MonoBehaviour
 			}
 		}
 
-		// With no free entry the pool grows by one; this new object is returned still inactive.
+		// With no free entry the pool grows by one; this new object is handed out active, as a free one is.
 		GameObject gameObject = (GameObject)GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
-		//lo desactivamos
-		gameObject.SetActive(false);
+		//lo activamos
+		gameObject.SetActive(true);
 		gameObject.transform.SetParent(this.transform);
 		Fire item = gameObject.GetComponent<Fire>();
 		//y lo añadimos al diccionario

@@ -71,6 +71,13 @@ public class BossTests {
             Assert.Contains(" kick ", Poses(game, "Enemy2", "wait 1", 300));
             Assert.Contains(" highpunch ", Poses(game, "Enemy2", "kick", 300));
             ShotsHurtScoreOrLeave(game, "Fire");
+            // With every fireball in flight the pool grows by one that flies too, and is not handed out twice.
+            Fire[] shots = new Fire[5];
+            for (int i = 0; i < shots.Length; i++) {
+                shots[i] = FirePool.Instance.GetObject();
+                Assert.True(shots[i].gameObject.activeSelf);
+                Assert.DoesNotContain(shots[i], shots[..i]);
+            }
         }
     }
 
