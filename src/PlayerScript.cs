@@ -50,7 +50,7 @@ public class PlayerScript : MonoBehaviour {
 		playerHealth.sprite = listHealth [0];
 
 		if (GameControllerScripts.Instance.GetLevel () > 0) {
-			switch (GameControllerScripts.Instance.GetLevel () - 1) {
+			switch ((GameControllerScripts.Instance.GetLevel () - 1) % 5) {
 			case 0:
 				enemyScript = enemy1.GetComponent<Enemy> ();
 				break;
