@@ -78,7 +78,7 @@ public class Enemy1 : Enemy {
 							anim.enabled = false;
 							// After four attacks in a row, it steps forward once instead of
 							// attacking, and the count is reset when that step ends.
-							if (countAttack == 4) {
+							if (countAttack >= 4) {
 								isWalking = true;
 								frameCountWalking = 0;
 							} else {
@@ -108,7 +108,7 @@ public class Enemy1 : Enemy {
 								break;
 							}
 							anim.enabled = false;
-							if (countAttack == 4) {
+							if (countAttack >= 4) {
 								isWalking = true;
 								frameCountWalking = 0;
 							} else {

@@ -106,7 +106,7 @@ public class Enemy2 : Enemy
 
                             // After four close attacks in a row it takes one walk cycle, which
                             // resets countAttack to 0.
-                            if (countAttack == 4)
+                            if (countAttack >= 4)
                             {
                                 isWalking = true;
                                 frameCountWalking = 0;
@@ -157,7 +157,7 @@ public class Enemy2 : Enemy
 
                             anim.enabled = false;
 
-                            if (countAttack == 4)
+                            if (countAttack >= 4)
                             {
                                 isWalking = true;
                                 frameCountWalking = 0;

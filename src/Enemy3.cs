@@ -233,7 +233,7 @@ public class Enemy3 : Enemy {
 							
 							// After four melee replies in a row the enemy walks instead;
 							// countAttack is reset only when that walk reaches its idle frame.
-							if (countAttack == 4) {
+							if (countAttack >= 4) {
 								isWalking = true;
 								frameCountWalking = 0;
 							} else {
@@ -287,7 +287,7 @@ public class Enemy3 : Enemy {
 							}
 							anim.enabled = false;
 							
-							if (countAttack == 4) {
+							if (countAttack >= 4) {
 								isWalking = true;
 								frameCountWalking = 0;
 							} else {

@@ -93,7 +93,7 @@ public class Enemy4 : Enemy
                                 anim.enabled = false;
                                 // After four close attacks in a row the fifth decision becomes a
                                 // walk cycle, and the idle step of that walk resets the counter.
-                                if (countAttack == 4) {
+                                if (countAttack >= 4) {
                                     isWalking = true;
                                     frameCountWalking = 0;
                                 } else {
@@ -125,7 +125,7 @@ public class Enemy4 : Enemy
                                     action = 1;
                                 }
                                 anim.enabled = false;
-                                if (countAttack == 4) {
+                                if (countAttack >= 4) {
                                     isWalking = true;
                                     frameCountWalking = 0;
                                 } else {

@@ -100,7 +100,7 @@ public class Enemy5 : Enemy
                                     action = 1;
                                 }
                                 anim.enabled = false;
-                                if (countAttack == 4) {
+                                if (countAttack >= 4) {
                                     isWalking = true;
                                     frameCountWalking = 0;
                                 } else {
@@ -136,7 +136,7 @@ public class Enemy5 : Enemy
                                     action = 1;
                                 }
                                 anim.enabled = false;
-                                if (countAttack == 4) {
+                                if (countAttack >= 4) {
                                     isWalking = true;
                                     frameCountWalking = 0;
                                 } else {
