@@ -47,7 +47,7 @@ public class DartsPool : MonoBehaviour {
 	}
 
 	private Darts Create () {
-		GameObject dart = (GameObject)GameObject.Instantiate (prefab, Vector3.zero, Quaternion.identity);
+		GameObject dart = GameObject.Instantiate (prefab, Vector3.zero, Quaternion.identity);
 		dart.SetActive (false);
 		dart.transform.SetParent (transform);
 		Darts item = dart.GetComponent<Darts> ();

@@ -48,7 +48,7 @@ public class FirePool : MonoBehaviour
 		// for GetObject.
 		for (int i = 0; i < x; i++)          
 		{
-			GameObject gameObject = (GameObject)GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+			GameObject gameObject = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 			gameObject.SetActive(false);
 			gameObject.transform.SetParent(this.transform);
 			// Each Instantiate yields a new object, so Add never meets a duplicate key.
@@ -80,7 +80,7 @@ public class FirePool : MonoBehaviour
 		}
 
 		// With no free entry the pool grows by one; this new object is handed out active, as a free one is.
-		GameObject gameObject = (GameObject)GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+		GameObject gameObject = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		//lo activamos
 		gameObject.SetActive(true);
 		gameObject.transform.SetParent(this.transform);

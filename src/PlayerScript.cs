@@ -1055,7 +1055,7 @@ public class PlayerScript : MonoBehaviour {
 
 		GameControllerScripts.Instance.IncreaseScore (_score);
 
-		float posx = (float)effectAttack.transform.position.x / (float)6.12f;
+		float posx = effectAttack.transform.position.x / 6.12f;
 
 		textEffectScore.rectTransform.localPosition = new Vector2 (480 * posx - 20, textEffectScore.rectTransform.localPosition.y);
 
