@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 
@@ -13,7 +12,6 @@ public class Enemy2 : Enemy
     [SerializeField]protected GameObject kick;
     [SerializeField] protected GameObject highPunch;
     
-    static Dictionary<string, int> gk;
     private int countFramePrepare = 10;
     private int countFrameAttack = 20;
     private int countFrameStopAttack = 30;
