@@ -328,17 +328,17 @@ public class GameControllerScripts : MonoBehaviour {
             }
             bonusController.gameObject.SetActive(false);
         } else {
-            playerScript.GetEnemyScript().gameObject.SetActive(false); ;
+            playerScript.GetEnemyScript().gameObject.SetActive(false);
             canvasStageBonus.SetActive(true);
             stageNormal.SetActive(false);
             stageName.text = "BONUS   STAGE";
             // Negative levels mark bonus stages, and the label counts from stage 3 in steps of 5:
             // -1 gives STAGE-03, -2 gives STAGE-08, -3 gives STAGE-13.
-            int tmp = (level * -1 - 1) * 5 + 3;
-            if (tmp < 10) {
-                labelStage.text = "STAGE-0" + tmp.ToString();
+            int stage = (level * -1 - 1) * 5 + 3;
+            if (stage < 10) {
+                labelStage.text = "STAGE-0" + stage.ToString();
             } else {
-                labelStage.text = "STAGE-" + tmp.ToString();
+                labelStage.text = "STAGE-" + stage.ToString();
             }
             bonusController.gameObject.SetActive(true);
             bonusController.Init();
