@@ -37,13 +37,13 @@ public class Enemy1 : Enemy {
 		anim.enabled = false;
 		// Every 5 levels cut the counts by 2 more, capped at 8. Level 11 gives 4, so the full
 		// attack takes 30 - 12 = 18 frames. At the cap, run is 2 and idle is 4.
-		int level = 2 * ((GameControllerScripts.Instance.GetLevel() - 1) / 5);
-		level = level > 7 ? 8 : level;
-		countFramePrepare -= level;
-		countFrameAttack -= level * 2;
-		countFrameStopAttack -= level * 3;
-		countFrameRun -= level;
-		countFrameIdle -= level * 2;
+		int count = 2 * ((GameControllerScripts.Instance.GetLevel() - 1) / 5);
+		count = count > 7 ? 8 : count;
+		countFramePrepare -= count;
+		countFrameAttack -= count * 2;
+		countFrameStopAttack -= count * 3;
+		countFrameRun -= count;
+		countFrameIdle -= count * 2;
 	}
 
 	void Update () {
@@ -63,16 +63,15 @@ public class Enemy1 : Enemy {
 						} else {
 							// The blow depends on the player's last attack type: 2 gets a low
 							// punch, 4 gets a punch, anything else gets a kick.
-							int action = playerScript.GetTypeAttack ();
-							switch (action) {
+							switch (playerScript.GetTypeAttack ()) {
 							case 2:
-								this.action = 0;
+								action = 0;
 								break;
 							case 4:
-								this.action = 3;
+								action = 3;
 								break;
 							default:
-								this.action = 1;
+								action = 1;
 								break;
 							}
 							anim.enabled = false;
@@ -95,16 +94,15 @@ public class Enemy1 : Enemy {
 							directionEscape = 2;
 							anim.enabled = true;
 						} else {
-							int action = playerScript.GetTypeAttack ();
-							switch (action) {
+							switch (playerScript.GetTypeAttack ()) {
 							case 2:
-								this.action = 0;
+								action = 0;
 								break;
 							case 4:
-								this.action = 3;
+								action = 3;
 								break;
 							default:
-								this.action = 1;
+								action = 1;
 								break;
 							}
 							anim.enabled = false;

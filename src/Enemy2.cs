@@ -87,8 +87,7 @@ public class Enemy2 : Enemy
                         {
                             // Answers the player's attack type: 2 gets the high punch, anything
                             // else the kick.
-                            int countKick = playerScript.GetTypeAttack();
-                            switch (countKick)
+                            switch (playerScript.GetTypeAttack())
                             {
                                 case 0:
                                     action = 0;
@@ -139,8 +138,7 @@ public class Enemy2 : Enemy
                         }
                         else
                         {
-                            int countKick = playerScript.GetTypeAttack();
-                            switch (countKick)
+                            switch (playerScript.GetTypeAttack())
                             {
                                 case 0:
                                     action = 0;

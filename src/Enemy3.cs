@@ -53,20 +53,20 @@ public class Enemy3 : Enemy {
 		anim.enabled = false;
 		
 		// Level scaling: levels 1-5 give 0, 6-10 give 2, 11-15 give 4, 16-20 give 6, and from
-		// level 21 the value is capped at 8. At cap, prepare is 2, attack 4, stop 6, run 2 and
+		// level 21 the count is capped at 8. At cap, prepare is 2, attack 4, stop 6, run 2 and
 		// idle 4 frames.
-		int value = 2*((GameControllerScripts.Instance.GetLevel()-1)/5);
+		int count = 2*((GameControllerScripts.Instance.GetLevel()-1)/5);
 		// The cap keeps every frame threshold positive and in order (prepare < attack < stop, run
 		// < idle), so the equality checks in Update still fire.
-		value = value > 7 ? 8 : value;
+		count = count > 7 ? 8 : count;
 		
 		// The frame counters in Update are compared with ==, so these thresholds must stay
 		// distinct and increasing or a phase is skipped and the enemy stalls in that state.
-		countFramePrepare -= value;
-		countFrameAttack -= value*2;
-		countFrameStopAttack -= value*3;
-		countFrameRun -= value;
-		countFrameIdle -= value*2;
+		countFramePrepare -= count;
+		countFrameAttack -= count*2;
+		countFrameStopAttack -= count*3;
+		countFrameRun -= count;
+		countFrameIdle -= count*2;
 		
 		// Chain children are hidden on every Init so a reused enemy starts without leftover chain
 		// pieces; the chain itself is re-shown because "die" deactivated it.
@@ -186,10 +186,10 @@ public class Enemy3 : Enemy {
 							isWalking = true;
 							frameCountWalking = 0;
 							if (distanceEnemyVsPlayer() <= 4.5f) {
-								int value = Random.Range(0,10);
-								// With random at 3, a value of 4-9 out of 0-9 starts a throw,
+								int rand = Random.Range(0,10);
+								// With random at 3, a roll of 4-9 out of 0-9 starts a throw,
 								// about a 60% chance each time the enemy begins walking in range.
-								if (value > random) {
+								if (rand > random) {
 									GetAction();
 								}
 							}
@@ -211,8 +211,7 @@ public class Enemy3 : Enemy {
 						} else {
 							// Counters the player's current attack: type 2 is answered with a low
 							// punch, types 0, 1 and 4 with a punch, and anything else with a kick.
-							int typeAttack = playerScript.GetTypeAttack();
-							switch (typeAttack) {
+							switch (playerScript.GetTypeAttack()) {
 							case 2:
 								action = 3;
 								break;
@@ -246,8 +245,8 @@ public class Enemy3 : Enemy {
 							isWalking = true;
 							frameCountWalking = 0;
 							if (distanceEnemyVsPlayer() <= 4.5f) {
-								int value = Random.Range(0,10);
-								if (value > random) {
+								int rand = Random.Range(0,10);
+								if (rand > random) {
 									GetAction();
 								}
 							}
@@ -267,8 +266,7 @@ public class Enemy3 : Enemy {
 								chainSprite.enabled = true;
 							}
 						} else {
-							int typeAttack = playerScript.GetTypeAttack();
-							switch (typeAttack) {
+							switch (playerScript.GetTypeAttack()) {
 							case 2:
 								action = 3;
 								break;
