@@ -379,7 +379,7 @@ public class PlayerScript : MonoBehaviour {
 						
 						// The run limits depend on facing. FlipX moves the sprite by 0.55 when it
 						// turns, so the left edge is -6 when facing right and -5.1 when facing
-						// left. The right edge at line 385 mirrors this.
+						// left. The right edge below mirrors this.
 						if (tf.localScale.x > 0) {
 							if (tf.localPosition.x  >= -6) {
 								tf.localPosition = new Vector2 (tf.localPosition.x - speedRun * Time.deltaTime, tf.localPosition.y);
