@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the bonus stage, the bell, and the stages after the fifth.</summary>
+/// <summary>The bonus stage, the bell, and the stages after the fifth.</summary>
 public class BonusTests {
     private static Weapon[] Weapons() {
         Transform bonus = GameObject.Find("BonusController").transform;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: bosses 2 to 5 and their weapons.</summary>
+/// <summary>Bosses 2 to 5 and their weapons.</summary>
 public class BossTests {
     private static readonly double[] Heights = { 1.9, 1.2, 0.5 };
 

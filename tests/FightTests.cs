@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4: the fight on stage 1.</summary>
+/// <summary>The fight on stage 1.</summary>
 public class FightTests {
     [Fact]
     public void ThePlayerRunsJumpsCrouchesAndFacesTheBoss() {

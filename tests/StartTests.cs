@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: start, play, settings, exit and pause.</summary>
+/// <summary>Start, play, settings, exit and pause.</summary>
 public class StartTests {
     private const string Saved = "{\"DataGameKungfu\":\"{\\\"gameplay\\\":{\\\"bestScore\\\":1234,\\\"totalScore\\\":0,\\\"countPlay\\\":2,\\\"level\\\":1},\\\"settings\\\":{\\\"sound\\\":0,\\\"music\\\":1}}\"}";
 
